@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+public class IAdFacade : IDisposable
+{
+	public void Dispose()
+	{
+	}
+}

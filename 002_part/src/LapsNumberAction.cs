@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class LapsNumberAction : ClickableGenericAction {
+	
+	public bool fwd = true;
+	
+	override public void ExecuteAction() {
+		if (fwd) {
+			currentConfig.lapsNumber = (currentConfig.lapsNumber % 4) + 1;
+		} else {
+			currentConfig.lapsNumber--;
+			if (currentConfig.lapsNumber == 0)
+				currentConfig.lapsNumber = 4;
+		}
+	}	
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.Xml.Serialization;
+
+public class StartQuickRaceAction : RunGameGenericAction
+{
+    public override void PostShiftAction()
+    {
+        if (CurrentConfig.BUILD_TYPE == CurrentConfig.BuildType.Free)
+            AdvertiseController.HideAd();
+        Application.LoadLevel(TrackScript.getTrackName(currentConfig.track));
+    }
+
+    public override void ExecuteAction()
+    {
+        currentConfig.gameMode = GameMode.QuickRace;
+        LoadCurrentGame();
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.Xml.Serialization;
+
+public class StartTournamentAction : RunGameGenericAction
+{
+    public override void PostShiftAction()
+    {
+        if (CurrentConfig.BUILD_TYPE == CurrentConfig.BuildType.Free)
+            AdvertiseController.HideAd();
+        Application.LoadLevel(TrackScript.getTrackName(Tournament.TOUR_TRACKS[currentConfig.tournament.phase]));
+    }
+
+    public override void ExecuteAction()
+    {
+        currentConfig.gameMode = GameMode.Tournament;
+        currentConfig.tournament = new Tournament(currentConfig);
+
+        LoadCurrentGame();
+    }
+}
