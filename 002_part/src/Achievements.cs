@@ -160,6 +160,7 @@ public class Achievements
     public void InitRaceSettings(CurrentConfig cc)
     {
         currentConfig = cc;        
+        hitObstacle = hitOpponent = wasLastOnce = false; neverPassed = true; lastStanding = Int32.MaxValue;
         if(cc.gameMode != GameMode.TimeTrial) {
             switchedCars = new Transform[cc.opponentsNumber+1];
             elbowedCars = new Transform[cc.opponentsNumber+1];

@@ -65,6 +65,7 @@ public class Car {
 		
 		enginePower = ENGINE[(int) brand];
 		mass = MASS[(int) brand];
+		topSpeed = TOP_SPEED[(int) brand];
 		grip = GRIP[(int) brand];
 	}
 	

@@ -209,7 +209,7 @@ public class CarScript : MonoBehaviour
         {
             aiCars = aiC;
             aiCarScripts = aiCS;
-            if (currentConfig.gameMode != GameMode.HOTLAP)
+            if (currentConfig.gameMode != GameMode.TimeTrial)
             {
                 InvokeRepeating("UpdateStanding", 5f, 1f);
             }
@@ -635,7 +635,7 @@ public class CarScript : MonoBehaviour
             }
             else if (!disengaged)
             {
-                if (start.currentConfig.gameMode != GameMode.HOTLAP || start.raceStartTime > 0f)
+                if (start.currentConfig.gameMode != GameMode.TimeTrial || start.raceStartTime > 0f)
                 {
                     float timeInSeconds = Time.time - start.raceStartTime;
                     start.mh.timer.text = String.Format(@"{00}:{1:00.00}", (int)timeInSeconds / 60, timeInSeconds % 60);

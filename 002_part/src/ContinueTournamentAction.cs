@@ -18,7 +18,7 @@ public class ContinueTournamentAction : ClickableGenericAction
         currentConfig.gameMode = GameMode.Tournament;
 
         Debug.Log("CONTINUE TOURNAMENT");
-        if (CurrentConfig.BUILD_TYPE == BuildType.Lite)
+        if (CurrentConfig.BUILD_TYPE == BuildType.Free)
         {
             AdvertiseController.HideAd();
         }

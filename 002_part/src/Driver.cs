@@ -86,7 +86,7 @@ public class Driver
 			} else {
 				name = smalltimesFirstNames[driverNo % 6] + " " + smalltimesLastNames[driverNo % 6];     // give it a name
 			}
-			if (currentConfig.difficulty == GameDifficulty.Easy) {
+			if (currentConfig.difficulty == Difficulty.Easy) {
 				car.maxThrottle -= 0.03f;
 			}
 		} else {

@@ -152,7 +152,7 @@ public class MainHud : MonoBehaviour {
 		currentConfig = cC;
 		fireButton.guiTexture.enabled = false;
 		reflipButton.guiTexture.enabled = false;
-		currentConfig.reflipEnabled = ((currentConfig.difficulty == Difficulty.Kids && currentConfig.gameMode != GameMode.TimeTrial));
+		currentConfig.reflipEnabled = ((currentConfig.difficulty == Difficulty.Easy && currentConfig.gameMode != GameMode.TimeTrial));
 		if(!currentConfig.reflipEnabled) reflipButton.active = false;
 		
 		rankingTop.text = string.Empty;

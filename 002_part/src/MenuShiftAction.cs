@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Xml.Serialization;
 
-public enum MenuShiftMode
-{
-    Left, Right
-};
-
 public class MenuShiftAction : ClickableGenericAction
 {
     bool change;

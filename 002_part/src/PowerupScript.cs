@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public enum PowerupType { Nothing, Elbows, Switcher, Jet, TimeWarp };
-
 public class PowerupScript : MonoBehaviour {
     [HideInInspector]
     public PowerupType pType;

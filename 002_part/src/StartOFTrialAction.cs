@@ -7,7 +7,7 @@ public class StartOFTrialAction : RunGameGenericAction
     public override void PostShiftAction()
     { 
         currentConfig.ofGhost = true;
-        if (CurrentConfig.BUILD_TYPE == CurrentConfig.BuildType.Free)
+        if (CurrentConfig.BUILD_TYPE == BuildType.Free)
             AdvertiseController.HideAd();
         Application.LoadLevel(TrackScript.getTrackName(currentConfig.track));
     }

@@ -5,7 +5,7 @@ public class StartQuickRaceAction : RunGameGenericAction
 {
     public override void PostShiftAction()
     {
-        if (CurrentConfig.BUILD_TYPE == CurrentConfig.BuildType.Free)
+        if (CurrentConfig.BUILD_TYPE == BuildType.Free)
             AdvertiseController.HideAd();
         Application.LoadLevel(TrackScript.getTrackName(currentConfig.track));
     }

@@ -6,7 +6,7 @@ public class StartTimeTrialAction : RunGameGenericAction
     public override void PostShiftAction()
     { 
         currentConfig.ofGhost = false;
-        if (CurrentConfig.BUILD_TYPE == CurrentConfig.BuildType.Free)
+        if (CurrentConfig.BUILD_TYPE == BuildType.Free)
             AdvertiseController.HideAd();
         Application.LoadLevel(TrackScript.getTrackName(currentConfig.track));
     }

@@ -5,7 +5,7 @@ public class StartTournamentAction : RunGameGenericAction
 {
     public override void PostShiftAction()
     {
-        if (CurrentConfig.BUILD_TYPE == CurrentConfig.BuildType.Free)
+        if (CurrentConfig.BUILD_TYPE == BuildType.Free)
             AdvertiseController.HideAd();
         Application.LoadLevel(TrackScript.getTrackName(Tournament.TOUR_TRACKS[currentConfig.tournament.phase]));
     }

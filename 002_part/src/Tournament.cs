@@ -24,12 +24,13 @@ public class Tournament {
 		}
 		
 		/// <summary>
-		/// Orders by points and falls back to time only when points are equal, both ascending. The
-		/// argument is cast without a check, so a non-Result argument throws.
+		/// Orders by points ascending and, when points are equal, puts the slower time first, so that
+		/// the reversed order ranks the faster driver higher. The argument is cast without a check, so
+		/// a non-Result argument throws.
 		/// </summary>
 		public int CompareTo( object r ) {
 			if ( points == ((Result)r).points ) {
-				return time.CompareTo(((Result)r).time);
+				return ((Result)r).time.CompareTo(time);
 			}
 			return points.CompareTo(((Result)r).points);
 		}
