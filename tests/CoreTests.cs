@@ -197,6 +197,17 @@ public class CoreTests : IDisposable
         a.FinishedRace(Track.Blight, CarBrand.Beetle, 0, 80f);
         Assert.True(a.isUnlocked(Achievement.avoid_obstacles));
         Assert.False(a.isUnlocked(Achievement.last_first));
+
+        cc.lapsNumber = 4;                    // always first in a 4-lap race: not after a standing of 2
+        a.InitRaceSettings(cc);
+        a.RecordStanding(2);
+        a.RecordStanding(1);
+        a.FinishedRace(Track.Blight, CarBrand.Beetle, 0, 80f);
+        Assert.False(a.isUnlocked(Achievement.always_the_first));
+        a.InitRaceSettings(cc);
+        a.RecordStanding(1);
+        a.FinishedRace(Track.Blight, CarBrand.Beetle, 0, 80f);
+        Assert.True(a.isUnlocked(Achievement.always_the_first));
     }
 
     [Fact]

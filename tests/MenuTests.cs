@@ -166,6 +166,26 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
+    public void ResetAndQuitDropsTheSavedTournament()
+    {
+        ExampleRunner runner = Menu();
+        CurrentConfig cc = GameObject.Find("CurrentConfigHolder").GetComponent<CurrentConfig>();
+        cc.tournament = new Tournament(cc);
+        cc.tournament.UpdateResult(cc.tournament.drivers[cc.tournament.playerNumber].name, 0, 100f);
+        cc.tournament.phase = 1;
+        cc.SaveTournament();
+        TapAndWait(runner, "ButtonOptions");
+        runner.Tap("ButtonResetAndQuit");
+        Assert.True(Host.QuitRequested);
+
+        Host.Reset();
+        Menu();
+        Tournament t = GameObject.Find("CurrentConfigHolder").GetComponent<CurrentConfig>().tournament;
+        Assert.Equal(0, t.phase);
+        Assert.All(t.results, r => Assert.Equal(0, r.points));
+    }
+
+    [Fact]
     public void EscapeLeavesAPlaneThenQuitsFromTheMainMenu()
     {
         ExampleRunner runner = Menu();

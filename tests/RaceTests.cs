@@ -84,6 +84,19 @@ public class RaceTests : IDisposable
     }
 
     [Fact]
+    public void TimeTrialWithTheCameraOnAiFollowsThePlayer()
+    {
+        cc.gameMode = GameMode.TimeTrial;
+        cc.trackingPlayer = false;
+        StartScript ss = Race(Track.Blight);
+        runner.Wait(3.1f);
+        BirdCamera bird = Camera.main.GetComponent(typeof(BirdCamera)) as BirdCamera;
+        Assert.Same(ss.gs.playerCar, bird.target);
+        Assert.False(ss.gs.playerCarScript.disengaged);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void TournamentRaceAddsPointsAndMovesPhaseOn()
     {
         cc.gameMode = GameMode.Tournament;

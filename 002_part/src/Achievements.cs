@@ -196,6 +196,8 @@ public class Achievements
             { neverPassed = false; }
         if (standing == currentConfig.opponentsNumber+1)
             { wasLastOnce = true; }
+        if (standing > 1)
+            { alwaysFirstPos = false; }
 
         lastStanding = standing;
     }

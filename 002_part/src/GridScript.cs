@@ -146,7 +146,7 @@ public class GridScript : MonoBehaviour {
 			}
 		}
 		
-		if (currentConfig.trackingPlayer) {
+		if (currentConfig.trackingPlayer || aiCars.Length == 0) {
 			(mainCamera.GetComponent(typeof(BirdCamera)) as BirdCamera).SetAsTarget(playerCar, playerCarScript);
 		} else {
 			int tracked = (aiCars[0] == null) ? 1 : 0;

@@ -8,6 +8,7 @@ public class QuitAction : ClickableGenericAction
         currentConfig.achievements = new Achievements(null);
         currentConfig.tournament = new Tournament(currentConfig);
         currentConfig.SaveAchievements();
+        currentConfig.SaveTournament();
         Application.Quit();
     }
 }
