@@ -73,26 +73,31 @@ public class OpenFeintTests : IDisposable
         Assert.Equal(OF.currentUserName, PlayerPrefs.GetString("All.UserName", null));
     }
 
+    // A time trial on the Canyon with the Bun, finished as GhostScript and Finish leave it, then a
+    // touch two seconds later: InputScript submits the ghost and loads the menu.
+    static void FinishTimeTrial(CurrentConfig cc, string ghost, float seconds)
+    {
+        cc.gameMode = GameMode.TimeTrial;
+        cc.track = Track.Canyon;
+        cc.car = CarBrand.Bun;
+        Host.LoadLevel(TrackScript.getTrackName(Track.Canyon));
+        Run(0.1f);
+        StartScript ss = GameObject.Find("Start").GetComponent(typeof(StartScript)) as StartScript;
+        ss.gs.playerCarScript.ins.SetupGhostForSave(ghost, seconds);
+        ss.raceFinished = true;
+        ss.raceFinishTime = Time.time - 2.5f;
+        Host.Touches = new Touch[] { new Touch(0, new Vector2(400f, 240f), TouchPhase.Began) };
+        Host.Step();
+    }
+
     [Fact]
     public void TimeTrialGhostSubmittedAtTheFinishIsFoundAndLoadedWithItsUserAndTime()
     {
         RaceLevel.RegisterAll();
         CurrentConfig cc = LoggedIn();
-        cc.gameMode = GameMode.TimeTrial;
-        cc.track = Track.Canyon;
-        cc.car = CarBrand.Bun;
         Assert.False(OpenFeintController.HasGhost(Track.Canyon, CarBrand.Bun));
-        Host.LoadLevel(TrackScript.getTrackName(Track.Canyon));
-        Run(0.1f);
-
-        // the finish as GhostScript and Finish leave it, then a touch two seconds later
-        StartScript ss = GameObject.Find("Start").GetComponent(typeof(StartScript)) as StartScript;
         string ghost = "(1.0, 0.0, 2.0)#(1.5, 0.0, 2.5)#";
-        ss.gs.playerCarScript.ins.SetupGhostForSave(ghost, 28.25f);
-        ss.raceFinished = true;
-        ss.raceFinishTime = Time.time - 2.5f;
-        Host.Touches = new Touch[] { new Touch(0, new Vector2(400f, 240f), TouchPhase.Began) };
-        Host.Step();
+        FinishTimeTrial(cc, ghost, 28.25f);
 
         Assert.True(OpenFeintController.HasGhost(Track.Canyon, CarBrand.Bun));
         Assert.False(OpenFeintController.HasGhost(Track.Canyon, CarBrand.Beetle));
@@ -105,6 +110,28 @@ public class OpenFeintTests : IDisposable
         // a slower time does not replace the best one
         OpenFeintController.SubmitScoreWithGhost(Track.Canyon, CarBrand.Bun, 30f, new byte[] { 65 });
         Assert.Equal(ghost, cc.LoadGhost());
+    }
+
+    [Fact]
+    public void LoggedOutAFinishFilesNoScoreAndTheOnlineGhostEndsInTheNoGhostAlert()
+    {
+        ExampleRunner runner = new ExampleRunner();
+        runner.Wait(3.5f);
+        CurrentConfig cc = GameObject.Find("CurrentConfigHolder").GetComponent<CurrentConfig>();
+        FinishTimeTrial(cc, "(1.0, 0.0, 2.0)#", 28.25f);
+        Assert.Empty(Plugin.leaderboards);
+
+        runner.Wait(0.1f);
+        runner.Tap("ButtonTimeTrial");
+        runner.Wait(1.5f);
+        runner.Tap("TimeTrialNext");
+        runner.Wait(1.5f);
+        runner.Tap("ButtonOFsmall");
+        runner.Wait(1.5f);
+        Assert.Equal(0, Application.loadedLevel);
+        // the no-ghost branch: no online ghost race, the button back for another try
+        Assert.False(cc.ofGhost);
+        Assert.Contains("ButtonOFsmall", ExampleRunner.TappableNames());
     }
 
     [Fact]

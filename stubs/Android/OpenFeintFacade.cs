@@ -1,6 +1,6 @@
 // Stand-in for the game's Java OpenFeint plugin com.unity3d.Plugin.OpenFeintFacade: an in-memory
 // leaderboard service (per leaderboard the best, lowest, score with its user and ghost) and the
-// unlocked achievements.
+// unlocked achievements. Scores are filed, and ghosts found, for a logged-in user only.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -54,6 +54,11 @@ namespace com.unity3d.Plugin
 
 		public static void SubmitScoreWithGhost(string leaderboard, int score, byte[] ghost)
 		{
+			if (!OpenFeint.loggedIn)
+			{
+				Console.Error.WriteLine("OpenFeint: no user logged in, score " + score + " not submitted");
+				return;
+			}
 			Score best;
 			if (!leaderboards.TryGetValue(leaderboard, out best) || score < best.score)
 			{
@@ -64,7 +69,7 @@ namespace com.unity3d.Plugin
 
 		public static bool hasGhost(string leaderboard)
 		{
-			return leaderboards.ContainsKey(leaderboard) && leaderboards[leaderboard].ghost != null;
+			return OpenFeint.loggedIn && leaderboards.ContainsKey(leaderboard) && leaderboards[leaderboard].ghost != null;
 		}
 
 		public static float GetHighestScoreFromLeaderBoardId(string leaderboard)
@@ -74,14 +79,14 @@ namespace com.unity3d.Plugin
 
 		public static byte[] GetGhostForHighestScoreFromLeaderBoardId(string leaderboard)
 		{
-			return leaderboards.ContainsKey(leaderboard) ? leaderboards[leaderboard].ghost : null;
+			return OpenFeint.loggedIn && leaderboards.ContainsKey(leaderboard) ? leaderboards[leaderboard].ghost : null;
 		}
 
 		/// The best entry as { ghost, user name, score in ms }, or null when the leaderboard is empty.
 		public static string[] GetGhostAndUserNameForHighestScoreFromLeaderBoardId(string leaderboard)
 		{
 			Score best;
-			if (!leaderboards.TryGetValue(leaderboard, out best) || best.ghost == null) return null;
+			if (!OpenFeint.loggedIn || !leaderboards.TryGetValue(leaderboard, out best) || best.ghost == null) return null;
 			return new string[] { Encoding.ASCII.GetString(best.ghost), best.user, best.score.ToString(CultureInfo.InvariantCulture) };
 		}
 

@@ -65,10 +65,8 @@ namespace UnityEngine
 			else AndroidJNI.Raise("java.lang.NoSuchMethodError: <init> in " + className);
 		}
 
-		public void Call(string methodName, params object[] args) { Call<object>(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { return Wrap<T>(CallMethod(methodName, false, args)); }
 		public void CallStatic(string methodName, params object[] args) { CallStatic<object>(methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { return Wrap<T>(CallMethod(methodName, true, args)); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Wrap<T>(CallMethod(methodName, args)); }
 
 		public T GetStatic<T>(string fieldName)
 		{
@@ -84,13 +82,12 @@ namespace UnityEngine
 
 		public void Dispose() { }
 
-		private object CallMethod(string name, bool isStatic, object[] args)
+		private object CallMethod(string name, object[] args)
 		{
-			if (type == null || !isStatic && instance == null) { AndroidJNI.Raise("java.lang.NullPointerException"); return null; }
+			if (type == null) { AndroidJNI.Raise("java.lang.NullPointerException"); return null; }
 			object[] a = Unwrap(args);
-			BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-			MethodInfo m = (MethodInfo)Pick(type.GetMethods(flags), name, a);
-			if (m != null) return Invoke(() => m.Invoke(isStatic ? null : instance, Convert(m.GetParameters(), a)));
+			MethodInfo m = (MethodInfo)Pick(type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static), name, a);
+			if (m != null) return Invoke(() => m.Invoke(null, Convert(m.GetParameters(), a)));
 			AndroidJNI.Raise("java.lang.NoSuchMethodError: " + name + " in " + type.FullName);
 			return null;
 		}

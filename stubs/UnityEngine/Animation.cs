@@ -37,8 +37,6 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
 
-		public bool isPlaying { get { return playing != null; } }
-
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation)
 		{

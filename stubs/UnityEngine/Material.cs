@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 		internal Renderer instanceOf; // the renderer whose own copy this is
 
 		public Material() { }
@@ -12,7 +11,6 @@ namespace UnityEngine
 		{
 			name = source.name;
 			color = source.color;
-			mainTexture = source.mainTexture;
 		}
 	}
 

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		private Vector3[] verts = new Vector3[0];
 		private Vector2[] uvs = new Vector2[0];
-		private Vector3[] norms = new Vector3[0];
 		private Color[] cols = new Color[0];
 		private int[] tris = new int[0];
 		public Bounds bounds;
@@ -15,14 +14,13 @@ namespace UnityEngine
 		internal Mesh(Mesh source)
 		{
 			name = source.name;
-			verts = source.vertices; uvs = source.uv; norms = source.normals; cols = source.colors; tris = source.triangles;
+			verts = source.vertices; uvs = source.uv; cols = source.colors; tris = source.triangles;
 			bounds = source.bounds;
 		}
 
 		// Arrays are copied in and out, as in Unity; new vertices recalculate the bounds.
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = (Vector2[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
 		public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
 		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
 
@@ -36,7 +34,7 @@ namespace UnityEngine
 
 		public void Clear()
 		{
-			verts = new Vector3[0]; uvs = new Vector2[0]; norms = new Vector3[0]; cols = new Color[0]; tris = new int[0];
+			verts = new Vector3[0]; uvs = new Vector2[0]; cols = new Color[0]; tris = new int[0];
 		}
 	}
 
