@@ -45,10 +45,12 @@ public class ExampleRunner
         return null;
     }
 
+    // A level loaded at the end of a step completes with its first step (Awake, Start).
     void Step(Touch[] touches)
     {
         Host.Touches = touches ?? new Touch[0];
         Host.Step();
+        if (Time.timeSinceLevelLoad == 0f) Host.Step();
     }
 
     static int Steps(float seconds)
@@ -61,10 +63,14 @@ public class ExampleRunner
         for (int i = Steps(seconds); i > 0 && !Host.QuitRequested; i--) Step(null);
     }
 
-    // A one-finger touch at the screen point of a tappable object in view: began, then ended.
-    public void Tap(string name)
+    // A one-finger touch at the screen point of a tappable object in view, at a point across it
+    // (0 its left edge, 1 its right edge, the middle by default): began, then ended.
+    public void Tap(string name, float across = 0.5f)
     {
-        Vector3 p = Camera.main.WorldToScreenPoint(Tappable(name).bounds.center);
+        Bounds b = Tappable(name).bounds;
+        Vector3 right = Camera.main.transform.right;
+        float width = Mathf.Abs(right.x) * b.size.x + Mathf.Abs(right.y) * b.size.y + Mathf.Abs(right.z) * b.size.z;
+        Vector3 p = Camera.main.WorldToScreenPoint(b.center + right * ((across - 0.5f) * width));
         Vector2 pos = new Vector2(p.x, p.y);
         Step(new Touch[] { new Touch(0, pos, TouchPhase.Began) });
         Step(new Touch[] { new Touch(0, pos, TouchPhase.Ended) });
@@ -188,12 +194,13 @@ public class ExampleRunner
             switch (words[0] + "/" + words.Length)
             {
                 case "tap/2": Tap(words[1]); break;
+                case "tap/3": Tap(words[1], Number(words[2])); break;
                 case "hold/3": Hold(words[1], Number(words[2])); break;
                 case "fingers/2": Fingers((int)Number(words[1])); break;
                 case "key/2": Key(words[1]); break;
                 case "wait/2": Wait(Number(words[1])); break;
                 case "show/1": shown = Show(); break;
-                default: throw new ArgumentException("commands: tap NAME, hold left|right|down|fire|pause|reflip SECONDS, fingers N, key Escape|Menu, wait SECONDS, show");
+                default: throw new ArgumentException("commands: tap NAME [ACROSS], hold left|right|down|fire|pause|reflip SECONDS, fingers N, key Escape|Menu, wait SECONDS, show");
             }
         }
         catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is FormatException)

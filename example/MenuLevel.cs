@@ -136,6 +136,8 @@ public static class MenuLevel
         GlobalMenuAudio gma = Scene.Add<GlobalMenuAudio>(background);
         gma.clickClip = new AudioClip("click", 0.1f);
         gma.shiftClip = new AudioClip("shift", 0.3f);
+        // the check of the Java bridge, logged at start
+        Scene.Add<TestActivityWrapper>(new GameObject("TestActivity"));
 
         // Splash screen: fades out (HideItHandler at the end of Fadeout) two seconds after start.
         Transform splash = Plane("SplashScreen");

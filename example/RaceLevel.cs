@@ -1,16 +1,16 @@
 // The six track levels, one shared layout: a round loop driven anticlockwise seen from above, its
 // start line, waypoints and grid, the race HUD, cameras and the prefabs the race scripts clone.
 // Its waypoints are passed by any drive round the loop's centre, so a finger held on the left
-// button from the start (a car's tightest circle, a little off the centre) runs the laps.
+// button from the start (a car's tightest circle, a little off the centre, inside the racing line
+// of the computer cars) runs the laps.
 using UnityEngine;
 
 public static class RaceLevel
 {
     // level indexes: 0 the menu, 1 the loading screen, then the tracks in TrackScript.TRACK_NAMES order
     public const int FIRST_TRACK_LEVEL = 2;
-    // the racing line's radius, the reach of the line and waypoint triggers, the grid's radius, how
-    // far a waypoint's trigger reaches back
-    public const float RADIUS = 15f, OUTER = 35f, GRID = 7.5f, BACK = 2f;
+    // the racing line's radius, the reach of the line and waypoint triggers, the grid's radius
+    public const float RADIUS = 20f, OUTER = 35f, GRID = 6f;
     public const int WAYPOINTS = 16;
     // the first and last waypoints' angles, the line at 0
     public const float FIRST_WP = 5f, LAST_WP = 330f;
@@ -95,13 +95,15 @@ public static class RaceLevel
         // waypoints named in travel order, the line between the last and the first (nearer to the
         // first); each trigger reaches from the loop's centre far outwards, so that any drive round
         // the centre passes them all in turn, and forwards past the next waypoint, so that a car on
-        // its way to that one is within the bounds of the one it passed (the reflip puts it there)
+        // its way to that one is within the bounds of the one it passed (the reflip puts it there);
+        // none reaches back behind its waypoint, where a car passing the centre would leave it
+        // backwards and be sent back a waypoint
         for (int i = 0; i < WAYPOINTS; i++) {
             float a = FIRST_WP + i * (LAST_WP - FIRST_WP) / (WAYPOINTS - 1);
             float next = i < WAYPOINTS - 1 ? a + (LAST_WP - FIRST_WP) / (WAYPOINTS - 1) : FIRST_WP + 360f;
             GameObject wp = Scene.Obj("wp" + i.ToString("00"), null, OnLoop(a, RADIUS, 0f), Travel(a));
             wp.tag = "wp";
-            Sector(wp, BACK, (OnLoop(next, RADIUS, 0f) - wp.transform.position).magnitude * 3f);
+            Sector(wp, 0f, (OnLoop(next, RADIUS, 0f) - wp.transform.position).magnitude * 3f);
             Scene.Add<WaypointScript>(wp).disallowObstacles = new bool[0];
         }
         // an island in the middle and a fence round the outside, for the reflip of a car that is not
@@ -109,10 +111,11 @@ public static class RaceLevel
         Wall("Island", Vector3.zero, Quaternion.identity, new Vector3(12f, 4f, 12f));
         for (int i = 0; i < 24; i++)
             Wall("Fence" + i, OnLoop(i * 15f, OUTER + 1f, 0f), Travel(i * 15f), new Vector3(10f, 4f, 1f));
-        // grid positions before the line, two by two round the centre
+        // grid positions before the line, in single file round the centre: from each, the tightest
+        // circle goes round the centre with room to spare
         for (int i = 0; i < 6; i++) {
-            float a = -35f - 40f * (i / 2);
-            Scene.Obj("pos" + i, null, OnLoop(a, GRID + (i % 2 == 0 ? -1.5f : 1.5f), 0.5f), Travel(a)).tag = "pos";
+            float a = -30f - 30f * i;
+            Scene.Obj("pos" + i, null, OnLoop(a, GRID, 0.5f), Travel(a)).tag = "pos";
         }
     }
 

@@ -160,9 +160,12 @@ public class MenuTests : IDisposable
     {
         ExampleRunner runner = Menu();
         TapAndWait(runner, "ButtonOptions");
-        runner.Tap("FXVolumeCollider");
-        Assert.Equal(0.5f, PlayerPrefs.GetFloat("All.FXVolume"), 2);
-        Assert.Equal(0.5f, AudioListener.volume, 2);
+        // the bar fills from its right edge
+        runner.Tap("FXVolumeCollider", 0.25f);
+        Assert.InRange(PlayerPrefs.GetFloat("All.FXVolume"), 0.74f, 0.76f);
+        Assert.Equal(PlayerPrefs.GetFloat("All.FXVolume"), AudioListener.volume);
+        runner.Tap("FXVolumeCollider", 0.75f);
+        Assert.InRange(PlayerPrefs.GetFloat("All.FXVolume"), 0.24f, 0.26f);
     }
 
     [Fact]
