@@ -24,10 +24,12 @@ public class CoreTests : IDisposable
         File.Delete(prefsFile);
     }
 
-    // The config holder as CurrentConfigScript makes it.
+    // The config holder as CurrentConfigScript makes it, awoken by the next step.
     static CurrentConfig NewConfig()
     {
-        return new GameObject("CurrentConfigHolder").AddComponent(typeof(CurrentConfig)) as CurrentConfig;
+        CurrentConfig cc = new GameObject("CurrentConfigHolder").AddComponent(typeof(CurrentConfig)) as CurrentConfig;
+        Host.Step();
+        return cc;
     }
 
     // A new run of the game: the engine starts empty and reads the saved prefs file.

@@ -104,7 +104,7 @@ public class RaceLevelTests : IDisposable
         Race(Difficulty.Easy);
         Assert.Empty(Obstacles());
 
-        Race(Difficulty.Hard);
+        StartScript ss = Race(Difficulty.Hard);
         GameObject[] obstacles = Obstacles();
         Assert.Equal(CurrentConfig.OBSTACLE_NUMBER, obstacles.Length);
         GameObject[] wps = GameObject.FindGameObjectsWithTag("wp");
@@ -114,6 +114,11 @@ public class RaceLevelTests : IDisposable
         Assert.All(near, i => Assert.InRange(i, 1, wps.Length - 2));
         Assert.Equal(near.Length, near.Distinct().Count());
         Assert.Empty(Host.Exceptions);
+
+        // a track whose waypoints allow no obstacle gets none
+        foreach (WaypointScript w in ss.gs.wpScripts) w.disallowObstacles = new[] { true, true };
+        new ObstacleManager(ss.gs.wps, ss.gs.wpScripts, (ss.GetComponent(typeof(TrackScript)) as TrackScript).obstaclePrefabs);
+        Assert.Equal(obstacles.Length, Obstacles().Length);
     }
 
     [Fact]
@@ -129,6 +134,59 @@ public class RaceLevelTests : IDisposable
         // put back on its wheels, stopped (setting off again)
         Assert.True(Vector3.Dot(player.transform.forward, Vector3.up) > 0.99f);
         Assert.True(player.rigidbody.velocity.magnitude < 2f);
+        Assert.Empty(Host.Exceptions);
+
+        // off the track beyond the fence, well past its waypoint: back on the loop
+        Vector3 wp = ss.gs.wps[player.wpNo].transform.position;
+        player.transform.position = Quaternion.Euler(0f, -60f, 0f) * wp.normalized * (RaceLevel.OUTER + 10f);
+        player.iWantReflip = true;
+        runner.Wait(0.02f);
+        Vector3 p = player.transform.position;
+        Assert.InRange(new Vector2(p.x, p.z).magnitude, RaceLevel.RADIUS - 1f, RaceLevel.RADIUS + 1f);
+    }
+
+    [Fact]
+    public void DeltaGivesTheGapToTheCarOnThePlayersLapAndStaysWhenNoneIs()
+    {
+        StartScript ss = Race(Difficulty.Easy);
+        CarScript player = ss.gs.playerCarScript, other = ss.gs.aiCarScripts.First(c => c != null);
+        Checkpoint first = ss.gs.wpScripts[0].checkpoint;
+        GUIText delta = GameObject.Find("DeltaText").guiText;
+        // passes of the first waypoint during the countdown, the cars standing still
+        first.RecordPass(other.transform, other);
+        runner.Wait(0.5f);
+        first.RecordPass(player.transform, player);
+        Assert.Equal("+0:00.50", delta.text);
+        // the other car a lap ahead, none on the player's lap
+        first.RecordPass(other.transform, other);
+        first.RecordPass(other.transform, other);
+        runner.Wait(0.5f);
+        first.RecordPass(player.transform, player);
+        Assert.Equal("+0:00.50", delta.text);
+    }
+
+    [Fact]
+    public void ComputerCarPassesACarAheadOnTheOtherSide()
+    {
+        StartScript ss = Race(Difficulty.Easy);
+        CarScript player = ss.gs.playerCarScript, other = ss.gs.aiCarScripts.First(c => c != null);
+        runner.Wait(5f);
+        foreach (float side in new[] { 1f, -1f }) {
+            // the player's car kept just ahead of it, a little to that side, its way straight on
+            for (int i = 0; i < 100 && other.ai.state != AiState.Passing; i++) {
+                Transform t = other.transform;
+                other.currentTarget = t.position + t.right * 30f;
+                player.transform.position = t.position + t.right * 2f + t.up * (0.5f * side);
+                player.transform.rotation = t.rotation;
+                player.rigidbody.velocity = other.rigidbody.velocity;
+                runner.Wait(0.02f);
+            }
+            // a positive steer turns towards transform.up
+            Assert.Equal(AiState.Passing, other.ai.state);
+            Assert.Equal(-0.3f * side, other.ai.steer);
+            player.transform.position = Vector3.zero;
+            for (int i = 0; i < 100 && other.ai.state == AiState.Passing; i++) runner.Wait(0.02f);
+        }
         Assert.Empty(Host.Exceptions);
     }
 }

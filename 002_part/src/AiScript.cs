@@ -193,10 +193,10 @@ public class AiScript : MonoBehaviour {
 		Vector3 raycastBasePos = transform.position + transform.forward.normalized * 0.3f;
 		
 		if (Mathf.Abs(steer) < 0.2f) { // to ensure srsly no steering atm
-			// The sign of the passed car's offset along the front axis picks which side
-			// (±transform.up) is probed for 1.75 and which way to steer at 0.3; a hit on that side
-			// leaves the state unchanged.
-			float orientation = Vector3.Dot(passed.position - transform.position, transform.right);
+			// The side of the passed car that this car is on (along the side axis, transform.up)
+			// picks which side is probed for 1.75 and which way to steer at 0.3, away from that car;
+			// a hit on that side leaves the state unchanged.
+			float orientation = Vector3.Dot(transform.position - passed.position, transform.up);
 			if (!Physics.Raycast(raycastBasePos,
 			                    Mathf.Sign(orientation) * transform.up,
 			                    1.75f,

@@ -484,10 +484,11 @@ public class CarScript : MonoBehaviour
         }
         // else raycast the hell out of it - inefficient but fine.
         RaycastHit backHit;
-        Physics.Raycast(carPos, carPos - currProjection, out backHit, Mathf.Infinity, COLL_LAYER_MASK);
+        bool backFound = Physics.Raycast(carPos, carPos - currProjection, out backHit, Mathf.Infinity, COLL_LAYER_MASK);
         RaycastHit forwHit;
-        Physics.Raycast(carPos, currProjection - carPos, out forwHit, Mathf.Infinity, COLL_LAYER_MASK);
-        reflipPos = (forwHit.point + backHit.point) * 0.5f;
+        bool forwFound = Physics.Raycast(carPos, currProjection - carPos, out forwHit, Mathf.Infinity, COLL_LAYER_MASK);
+        // a ray that hits nothing (the car is off the track): back to the waypoint it passed
+        reflipPos = (backFound && forwFound) ? (forwHit.point + backHit.point) * 0.5f : prev.position;
         reflipRot = Quaternion.identity; // dull rotation, just to match function types.
         return false;
     }
@@ -531,7 +532,7 @@ public class CarScript : MonoBehaviour
             bool grounded = wc.GetGroundHit(out skidhit);
             if (!grounded)
             {
-                return; // No wheels are grounded so no skidmarks will appear
+                continue; // This wheel is in the air so it leaves no skidmark
             }
 
             // We want velocity of wheel contact point, not whole car.
@@ -614,7 +615,10 @@ public class CarScript : MonoBehaviour
                     else
                     {
                         wh.lastSkidmark = -1;
-                        skidAudio.volume = 0f;
+                        if (i == 0 || wheels[wheelIdx - 1].lastSkidmark == -1)
+                        {
+                            skidAudio.volume = 0f; // not while the other rear wheel skids
+                        }
                     }
                 }
             }

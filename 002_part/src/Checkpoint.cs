@@ -54,7 +54,10 @@ public class Checkpoint
                 playerNo = croissantCNo;
             } else {
                 playerLeads = false;
-                mh.UpdateDelta(GetTimeDiff(croissantCNo));
+                float timeDiff = GetTimeDiff(croissantCNo);
+                if (!float.IsNaN(timeDiff)) {
+                    mh.UpdateDelta(timeDiff);
+                }
             }
         } else {
             if (playerLeads) {
@@ -78,6 +81,9 @@ public class Checkpoint
                     closest = passTime[i];
                 }
             }
+        }
+        if (closest < 0f) {
+            return float.NaN; // no other car on this lap: nothing to compare with
         }
         return passTime[carNo] - closest;
     }

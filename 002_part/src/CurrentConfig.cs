@@ -85,7 +85,7 @@ public class CurrentConfig : MonoBehaviour{
 	
 	private Achievements _achievements;
 	
-	public CurrentConfig() {
+	void Awake() {
 		int prefsBuildId = PlayerPrefs.GetInt("All.BuildId", BUILD_ID);
 		if(prefsBuildId < BUILD_ID) 
 		{//app was updated, new preferences need to be reset

@@ -48,25 +48,25 @@ public class Driver
 	public static void shuffleNames() {
 		for (int i = 0; i < smalltimesFirstNames.Length; i++) {
 			string s = smalltimesFirstNames[i];
-			int rnd = Random.Range(0, smalltimesFirstNames.Length - 1);
+			int rnd = Random.Range(0, smalltimesFirstNames.Length);
 			smalltimesFirstNames[i] = smalltimesFirstNames[rnd];
 			smalltimesFirstNames[rnd] = s;
 		}
 		for (int i = 0; i < smalltimesLastNames.Length; i++) {
 			string s = smalltimesLastNames[i];
-			int rnd = Random.Range(0, smalltimesLastNames.Length - 1);
+			int rnd = Random.Range(0, smalltimesLastNames.Length);
 			smalltimesLastNames[i] = smalltimesLastNames[rnd];
 			smalltimesLastNames[rnd] = s;
 		}
 		for (int i = 0; i < toughBoysFirstNames.Length; i++) {
 			string s = toughBoysFirstNames[i];
-			int rnd = Random.Range(0, toughBoysFirstNames.Length - 1);
+			int rnd = Random.Range(0, toughBoysFirstNames.Length);
 			toughBoysFirstNames[i] = toughBoysFirstNames[rnd];
 			toughBoysFirstNames[rnd] = s;
 		}
 		for (int i = 0; i < toughBoysLastNames.Length; i++) {
 			string s = toughBoysLastNames[i];
-			int rnd = Random.Range(0, toughBoysLastNames.Length - 1);
+			int rnd = Random.Range(0, toughBoysLastNames.Length);
 			toughBoysLastNames[i] = toughBoysLastNames[rnd];
 			toughBoysLastNames[rnd] = s;
 		}

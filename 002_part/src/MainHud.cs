@@ -118,7 +118,7 @@ public class MainHud : MonoBehaviour {
 		//position standing text next to label:
 		Vector3 lapLabelPosition = Camera.main.ViewportToScreenPoint(standingLabel.transform.position);
 		Vector2 lapLabelSize = guiStyle.CalcSize(new GUIContent(standingLabel.text));
-		v = new Vector3(standingLabelPosition.x + standingLabelSize.x * 1.5f, lapLabelPosition.y, lapLabelPosition.z);
+		v = new Vector3(lapLabelPosition.x + lapLabelSize.x * 1.5f, lapLabelPosition.y, lapLabelPosition.z);
 		standing.transform.position = Camera.main.ScreenToViewportPoint(v);
 
 		//position delta text below the standing label:

@@ -57,6 +57,18 @@ public class ObstacleManager
     {
         int wpIndex = -1;
 
+        // a waypoint that is allowed and has no obstacle on it or beside it; none left, no obstacle
+        bool freeWpLeft = false;
+        for (int i = 0; i < allowedWpIndices.Length; ++i)
+        {
+            int w = allowedWpIndices[i];
+            freeWpLeft = freeWpLeft || !(usedWps[w] || usedWps[w - 1] || usedWps[w + 1]);
+        }
+        if (!freeWpLeft)
+        {
+            return;
+        }
+
         do
         {
             wpIndex = allowedWpIndices[Random.Range(0, allowedWpIndices.Length)];

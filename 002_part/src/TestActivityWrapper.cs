@@ -17,12 +17,13 @@ public class TestActivityWrapper : MonoBehaviour {
 		string myval = "To jeszcze nie z java";
 		using( AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer") ) {
 			using( AndroidJavaObject obj = jc.GetStatic<AndroidJavaObject>("currentActivity") ) {
-				AndroidJavaClass cls = new AndroidJavaClass("pl.brasavo.racer.TestActivity");
-				Debug.LogError("****************");
-				// Replaces the placeholder text with the Java return value. An exception from this
-				// call propagates and skips the final logs.
-				myval = cls.CallStatic<string>("getJavaMsg");
-				Debug.LogError("****************");
+				using( AndroidJavaClass cls = new AndroidJavaClass("pl.brasavo.racer.TestActivity") ) {
+					Debug.LogError("****************");
+					// Replaces the placeholder text with the Java return value. An exception from this
+					// call propagates and skips the final logs.
+					myval = cls.CallStatic<string>("getJavaMsg");
+					Debug.LogError("****************");
+				}
 			}
 		}
 		Debug.LogError("=============================");
