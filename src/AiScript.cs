@@ -18,7 +18,7 @@ public class AiScript : MonoBehaviour {
 	/// While Driving below this speed, the car counts a step toward retracting; with stateDelays[0]
 	/// at 4, four slow steps in a row trigger Retract.
 	/// </summary>
-	private const float RETRACT_TEST_MAX_SPEED = (float) 1.5;
+	private const float RETRACT_TEST_MAX_SPEED = 1.5f;
 	
 	private float rotAng = 0.65f;
 
@@ -49,7 +49,7 @@ public class AiScript : MonoBehaviour {
 		throttle = driver.car.maxThrottle;
 		// Scales the field in place, so each call multiplies it again; rotAng later caps steer
 		// when the target is within 15 degrees.
-		rotAng *= (float) driver.turningSkill;
+		rotAng *= driver.turningSkill;
 		stateDelays[2] = driver.turningReflexes;
 		stateDelays[4] = driver.startReflexes;
 	}

@@ -7,7 +7,7 @@ public class ChooseCarAction : ClickableGenericAction {
 	private TrackManagement trackManagementScript;
 	
 	private void Awake() {
-		carManagementScript = ((Transform)transform.parent).GetComponent(typeof(CarManagement)) as CarManagement;
+		carManagementScript = transform.parent.GetComponent(typeof(CarManagement)) as CarManagement;
 		Transform ctmenu = transform.root.FindChild("FreeChooseTrack");
 		if (ctmenu != null) {
 			trackManagementScript = ctmenu.GetComponent(typeof(TrackManagement)) as TrackManagement;

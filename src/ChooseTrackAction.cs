@@ -6,7 +6,7 @@ public class ChooseTrackAction : ClickableGenericAction {
 	private TrackManagement trackManagementScript;
 	
 	private void Awake() {
-		trackManagementScript = ((Transform)transform.parent).GetComponent(typeof(TrackManagement)) as TrackManagement;
+		trackManagementScript = transform.parent.GetComponent(typeof(TrackManagement)) as TrackManagement;
 	}
 	
 	public override void ExecuteAction() {

@@ -72,11 +72,11 @@ public class MenuManagement : GenericAction {
 			currentConfig.finishedTournamentRace = false;
 			Debug.Log("Menu: going back from a Tournament race - switching to Tournament screen right away.");
 			if (currentConfig.tournament.PlayerWon()) {
-				((Transform)tournamentTriumph).gameObject.SetActiveRecursively(true);
+				tournamentTriumph.gameObject.SetActiveRecursively(true);
 			} else {
-				((Transform)tournamentMenu).gameObject.SetActiveRecursively(true);
+				tournamentMenu.gameObject.SetActiveRecursively(true);
 			}
-			((Transform)freeTournamentTitle).gameObject.SetActiveRecursively(true);
+			freeTournamentTitle.gameObject.SetActiveRecursively(true);
 			
 			gameObject.SetActiveRecursively(false);
 		}
