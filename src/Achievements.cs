@@ -168,7 +168,7 @@ public class Achievements
                 switchedCars[i] = null;
                 elbowedCars[i] = null;
             }
-            if(cc.gameMode==GameMode.QuickRace && cc.lapsNumber==4) {
+            if(cc.gameMode==GameMode.QuickRace && cc.lapsNumber==CurrentConfig.MAX_LAPS_NUMBER) {
                 cc.achievements.alwaysFirstPos=true;
             }
         }
@@ -225,7 +225,7 @@ public class Achievements
                 }
             }
             if (time < TRIAL_DESIGNER_TIMES[(int)track,(int)carBrand-1]) {
-                int firstTrialDesigner = 33;
+                int firstTrialDesigner = (int)Achievement.beat_designer_blight_beetle;
                 int currentId = firstTrialDesigner+ (int)track * carBrandNo + (int)carBrand - 1;
                 unlock((Achievement)currentId);
             }
@@ -234,7 +234,7 @@ public class Achievements
         else
         {
             if (!hitObstacle) { unlock(Achievement.avoid_obstacles); }
-            if (currentConfig.opponentsNumber == 5) {
+            if (currentConfig.opponentsNumber == CurrentConfig.MAX_OPP_NUMBER) {
                 if (bestTrackRank[(int)track] > rank + 1)
                 { bestTrackRank[(int)track] = rank + 1; }
                 bool allOnTheBox = true;
@@ -251,10 +251,10 @@ public class Achievements
                 unlock(TrackScript.WIN_ACHIEVEMENT[(int)track]);
                 if (currentConfig.achievements.alwaysFirstPos) { unlock(Achievement.always_the_first);}
                 
-                if (!hitOpponent && currentConfig.opponentsNumber == 5) { unlock(Achievement.avoid_opponents); }
+                if (!hitOpponent && currentConfig.opponentsNumber == CurrentConfig.MAX_OPP_NUMBER) { unlock(Achievement.avoid_opponents); }
 
                 
-                if (wasLastOnce && currentConfig.opponentsNumber == 5)
+                if (wasLastOnce && currentConfig.opponentsNumber == CurrentConfig.MAX_OPP_NUMBER)
                 { unlock(Achievement.last_first); }
 
                 if (neverPassed) { unlock(Achievement.never_passed); }

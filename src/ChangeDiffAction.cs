@@ -19,7 +19,7 @@ public class ChangeDiffAction : ClickableGenericAction {
 	}
 	
 	private void SetExplanationText() {
-		if ((int)currentConfig.difficulty == 0)
+		if (currentConfig.difficulty == Difficulty.Easy)
 			diffExplanation.text = "No obstacles. Repositioning.";
 		else
 			diffExplanation.text = "Obstacles. No repositioning.";

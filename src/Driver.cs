@@ -87,7 +87,7 @@ public class Driver
 				name = smalltimesFirstNames[driverNo % 6] + " " + smalltimesLastNames[driverNo % 6];     // give it a name
 			}
 			if (currentConfig.difficulty == Difficulty.Easy) {
-				car.maxThrottle -= 0.03f;
+				car.maxThrottle -= Car.EASY_AI_CAR_WEAKER_MOD;
 			}
 		} else {
 			color = playerColor;                                // player's car is white

@@ -215,6 +215,6 @@ public class Finish {
 		
 		// switch to the bird camera
 		BirdCamera bc = Camera.mainCamera.GetComponent(typeof(BirdCamera)) as BirdCamera;
-		bc.SetSpectacleWithDelay(2f);
+		bc.SetSpectacleWithDelay(CurrentConfig.DELAY_AFTER_FINISH);
 	}
 }

@@ -225,7 +225,7 @@ public class InputScript : MonoBehaviour {
 		// After the finish, the first touch more than two seconds after raceFinishTime submits the
 		// results and loads the main menu.
 		if ( playerCs.start.raceFinished &&
-			Time.time - playerCs.start.raceFinishTime > 2.0f &&
+			Time.time - playerCs.start.raceFinishTime > CurrentConfig.DELAY_AFTER_FINISH &&
 			Input.touchCount > 0
 		) {
 			// Nothing is submitted in the editor or when no ghost was stored.

@@ -6,11 +6,11 @@ public class LapsNumberAction : ClickableGenericAction {
 	
 	override public void ExecuteAction() {
 		if (fwd) {
-			currentConfig.lapsNumber = (currentConfig.lapsNumber % 4) + 1;
+			currentConfig.lapsNumber = (currentConfig.lapsNumber % CurrentConfig.MAX_LAPS_NUMBER) + 1;
 		} else {
 			currentConfig.lapsNumber--;
 			if (currentConfig.lapsNumber == 0)
-				currentConfig.lapsNumber = 4;
+				currentConfig.lapsNumber = CurrentConfig.MAX_LAPS_NUMBER;
 		}
 	}	
 }

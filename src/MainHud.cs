@@ -275,7 +275,7 @@ public class MainHud : MonoBehaviour {
 				rankingPts.text += "\n"+points[i];
 			}
 		}
-		Invoke("ConcatTapHint", 2.0f);
+		Invoke("ConcatTapHint", CurrentConfig.DELAY_AFTER_FINISH);
 	}
 	
 	public void SetTrialRanking(string header, string name, float time, string bottom){
@@ -298,7 +298,7 @@ public class MainHud : MonoBehaviour {
 		if(currentConfig.ofGhost && currentConfig.LoadTopTime()>time){
 			ConcatOFBest(namesSpace);
 		}
-		Invoke("ConcatTapHint", 2.0f);
+		Invoke("ConcatTapHint", CurrentConfig.DELAY_AFTER_FINISH);
 	}
 	
 	private void ConcatPersonalBest(float space){

@@ -44,7 +44,7 @@ public class ObstacleManager
 
         if (obstaclePrefabs != null && obstaclePrefabs.Length > 0)
         {
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < CurrentConfig.OBSTACLE_NUMBER; ++i)
             {
                 int obstacleIndex = Random.Range(0, obstaclePrefabs.Length);
 

@@ -9,14 +9,14 @@ public class OpponentNumberAction : ClickableGenericAction
     {
         if (fwd)
         {
-            currentConfig.opponentsNumber = (currentConfig.opponentsNumber % 5) + 1;
+            currentConfig.opponentsNumber = (currentConfig.opponentsNumber % CurrentConfig.MAX_OPP_NUMBER) + 1;
         }
         else
         {
             currentConfig.opponentsNumber--;
 
             if (currentConfig.opponentsNumber == 0)
-                currentConfig.opponentsNumber = 5;
+                currentConfig.opponentsNumber = CurrentConfig.MAX_OPP_NUMBER;
         }
     }
 }
