@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class CarScript : MonoBehaviour
 {
-    private const float RETRACT_CAP = 0.5f;
+    private const float STEER_ANGLE_CAP = 0.5f;
     private const float WRONG_WAY_CAP = 0.25f;
     private const float STEER_TRIGGER = 0.01f;
     private const int FLIP_CHECK_TRIGGER = 20;
@@ -414,7 +414,7 @@ public class CarScript : MonoBehaviour
         // which is tangent to our circle, doesn't represent car's orientation.
 
         // radius of circle that we need to swing for turning alogn smaller radius turns (x = sin(steer_angle)).
-        float radius = 1 / Mathf.Sin((90 - steer * RETRACT_CAP * 60) * Mathf.Deg2Rad);
+        float radius = 1 / Mathf.Sin((90 - steer * STEER_ANGLE_CAP * 60) * Mathf.Deg2Rad);
 
         // We want to lower steering if we have higher speed. min speed: 0, max speed: 1 (topSpeed).
         float steerFactor = (1 - rigidbody.velocity.magnitude / driver.car.topSpeed);

@@ -26,15 +26,15 @@ public class Checkpoint
      */
     public int RecordPass(Transform car, CarScript cs)
     {
-        int croissantCNo = cs.carNumber;
-        passTime[croissantCNo] = Time.time;
-        lapCount[croissantCNo]++;
+        int passingCarNo = cs.carNumber;
+        passTime[passingCarNo] = Time.time;
+        lapCount[passingCarNo]++;
 
         // number of cars out of lap
         int carsNotPassed = 0;
         for (int i = 0; i < lapCount.Length; i++)
         {
-            if (lapCount[i] >= lapCount[croissantCNo])
+            if (lapCount[i] >= lapCount[passingCarNo])
             {
                 carsNotPassed++;
             }
@@ -42,26 +42,26 @@ public class Checkpoint
 
         // UPDATE HUD //
         if (!cs.isAI) {
-            if (lapCount[croissantCNo] > 1) {
+            if (lapCount[passingCarNo] > 1) {
                 for (int i = 0; i < lapCount.Length; i++) {
-                    if(lapCount[i] < lapCount[croissantCNo] - 1) {
+                    if(lapCount[i] < lapCount[passingCarNo] - 1) {
                         cs.start.currentConfig.achievements.unlock(Achievement.lap_an_opponent);
                     }
                 }
             }
             if (carsNotPassed == 1) {
                 playerLeads = true;
-                playerNo = croissantCNo;
+                playerNo = passingCarNo;
             } else {
                 playerLeads = false;
-                float timeDiff = GetTimeDiff(croissantCNo);
+                float timeDiff = GetTimeDiff(passingCarNo);
                 if (!float.IsNaN(timeDiff)) {
                     mh.UpdateDelta(timeDiff);
                 }
             }
         } else {
             if (playerLeads) {
-                mh.UpdateDelta((passTime[playerNo] - passTime[croissantCNo])); // Time diff
+                mh.UpdateDelta((passTime[playerNo] - passTime[passingCarNo])); // Time diff
                 playerLeads = false;
             }
         }

@@ -65,12 +65,12 @@ public class ElbowsPowerup : PowerupBase {
                         {
                             ss.currentConfig.achievements.ElbowedCar(hits[i].transform);
 
-                            bool d = true;
+                            bool newCar = true;
 
                             for(int j = 0; j < i; ++j)
-                                if (hits[i].transform == hits[j].transform) d = false;
+                                if (hits[i].transform == hits[j].transform) newCar = false;
 
-                            if (d)
+                            if (newCar)
                                 hitCars++;
                         }
                         Debug.Log("[" + transform.name + "] is ELBOWing [" + hits[i].transform.name + "]");

@@ -110,20 +110,20 @@ public class MainHud : MonoBehaviour {
 
 		//Calculate label width
 		//UI has to be re-positioned accordingly
-		Vector3 standingLabelPosition = Camera.main.ViewportToScreenPoint(lapLabel.transform.position);
-		Vector2 standingLabelSize = guiStyle.CalcSize(new GUIContent(lapLabel.text));
-		Vector3 v = new Vector3(standingLabelPosition.x + standingLabelSize.x * 1.5f, standingLabelPosition.y, standingLabelPosition.z);
+		Vector3 lapLabelPosition = Camera.main.ViewportToScreenPoint(lapLabel.transform.position);
+		Vector2 lapLabelSize = guiStyle.CalcSize(new GUIContent(lapLabel.text));
+		Vector3 v = new Vector3(lapLabelPosition.x + lapLabelSize.x * 1.5f, lapLabelPosition.y, lapLabelPosition.z);
 		lap.transform.position = Camera.main.ScreenToViewportPoint(v);
 
 		//position standing text next to label:
-		Vector3 lapLabelPosition = Camera.main.ViewportToScreenPoint(standingLabel.transform.position);
-		Vector2 lapLabelSize = guiStyle.CalcSize(new GUIContent(standingLabel.text));
-		v = new Vector3(lapLabelPosition.x + lapLabelSize.x * 1.5f, lapLabelPosition.y, lapLabelPosition.z);
+		Vector3 standingLabelPosition = Camera.main.ViewportToScreenPoint(standingLabel.transform.position);
+		Vector2 standingLabelSize = guiStyle.CalcSize(new GUIContent(standingLabel.text));
+		v = new Vector3(standingLabelPosition.x + standingLabelSize.x * 1.5f, standingLabelPosition.y, standingLabelPosition.z);
 		standing.transform.position = Camera.main.ScreenToViewportPoint(v);
 
 		//position delta text below the standing label:
 		Vector3 timerPosition = Camera.main.ViewportToScreenPoint(timer.transform.position);
-		v = new Vector3(timerPosition.x, lapLabelPosition.y-lapLabelSize.y, timerPosition.z);
+		v = new Vector3(timerPosition.x, standingLabelPosition.y-standingLabelSize.y, timerPosition.z);
 		delta.transform.position = Camera.main.ScreenToViewportPoint(v);
 
 
@@ -145,7 +145,7 @@ public class MainHud : MonoBehaviour {
 		reflipButton.guiTexture.pixelInset = new Rect(margin,BOTTOM_MARGIN+margin*2+btnSize,btnSize,btnSize);
 		inGameButton.guiTexture.pixelInset = new Rect(-btnSize*2,btnSize,btnSize*4,btnSize*4);
 		bigInGameButton.guiTexture.pixelInset = new Rect(-btnSize*2,btnSize,btnSize*4,btnSize*4);
-		pauseButton.guiTexture.pixelInset = new Rect(standingLabelPosition.x,lapLabelPosition.y-lapLabelSize.y-btnSize,btnSize,btnSize);
+		pauseButton.guiTexture.pixelInset = new Rect(lapLabelPosition.x,standingLabelPosition.y-standingLabelSize.y-btnSize,btnSize,btnSize);
 	}
 	
 	public void SetupHud(CurrentConfig cC){

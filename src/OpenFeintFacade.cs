@@ -159,14 +159,14 @@ public class OpenFeintFacade : IDisposable
 	
 	public string GetCurrentUserName()
 	{
-		string ok = cls_OpenFeintFacade.CallStatic<string>("GetCurrentUserName");
+		string userName = cls_OpenFeintFacade.CallStatic<string>("GetCurrentUserName");
 		if(AndroidJNI.ExceptionOccurred() != System.IntPtr.Zero)
 		{
 			AndroidJNI.ExceptionClear();
 			Debug.Log("OpenFeint: error while getting username from OF");
 			return "Player";
 		}else{
-			return ok;
+			return userName;
 		}
 	}
 	
@@ -216,14 +216,14 @@ public class OpenFeintFacade : IDisposable
 	
 	public float GetHighestScoreFromLeaderBoardId(string leaderBoardId)
 	{
-		float ok = cls_OpenFeintFacade.CallStatic<float>("GetHighestScoreFromLeaderBoardId", leaderBoardId);
+		float score = cls_OpenFeintFacade.CallStatic<float>("GetHighestScoreFromLeaderBoardId", leaderBoardId);
 		if(AndroidJNI.ExceptionOccurred() != System.IntPtr.Zero)
 		{
 			AndroidJNI.ExceptionClear();
 			Debug.Log("OpenFeint: error while getting high scores from OF");
 			return 0;
 		}else{
-			return ok;
+			return score;
 		}
 	}
 	
@@ -252,28 +252,28 @@ public class OpenFeintFacade : IDisposable
 	
 	public byte[] GetGhostForHighestScoreFromLeaderBoardId(string leaderBoardId)
 	{
-		byte[] ok = cls_OpenFeintFacade.CallStatic<byte[]>("GetGhostForHighestScoreFromLeaderBoardId", leaderBoardId);
+		byte[] ghost = cls_OpenFeintFacade.CallStatic<byte[]>("GetGhostForHighestScoreFromLeaderBoardId", leaderBoardId);
 		if(AndroidJNI.ExceptionOccurred() != System.IntPtr.Zero)
 		{
 			AndroidJNI.ExceptionClear();
 			Debug.Log("OpenFeint: error while getting ghost from OF");
 			return null;
 		}else{
-			return ok;
+			return ghost;
 		}
 	}
 	
 	public string[] GetGhostAndUserNameForHighestScoreFromLeaderBoardId(string leaderBoardId)
 	{
 		Debug.Log("-----OF net available: " + IsOnline());
-		string[] ok = cls_OpenFeintFacade.CallStatic<string[]>("GetGhostAndUserNameForHighestScoreFromLeaderBoardId", leaderBoardId);
+		string[] ghostAndUserName = cls_OpenFeintFacade.CallStatic<string[]>("GetGhostAndUserNameForHighestScoreFromLeaderBoardId", leaderBoardId);
 		if(AndroidJNI.ExceptionOccurred() != System.IntPtr.Zero)
 		{
 			AndroidJNI.ExceptionClear();
 			Debug.Log("OpenFeint: error while getting ghost and username from OF");
 			return null;
 		}else{
-			return ok;
+			return ghostAndUserName;
 		}
 		
 	}

@@ -17,10 +17,10 @@ public class StartOFTrialAction : RunGameGenericAction
         OpenFeintController.ShowDownloadAlert();
         renderer.material.color = Color.gray;
         collider.enabled = false;
-        Component[] bc = transform.root.GetComponentsInChildren(typeof(MeshCollider), true);
-        for (int i = 0; i < bc.Length; ++i)
+        Component[] meshColliders = transform.root.GetComponentsInChildren(typeof(MeshCollider), true);
+        for (int i = 0; i < meshColliders.Length; ++i)
         {
-            bc[i].collider.enabled = false;
+            meshColliders[i].collider.enabled = false;
         }
         currentConfig.gameMode = GameMode.TimeTrial;
 
@@ -32,9 +32,9 @@ public class StartOFTrialAction : RunGameGenericAction
             OpenFeintController.ShowNoGhostAlert();
             renderer.material.color = orginalColor;
             collider.enabled = true;
-            for (int i = 0; i < bc.Length; ++i)
+            for (int i = 0; i < meshColliders.Length; ++i)
             {
-                bc[i].collider.enabled = true;
+                meshColliders[i].collider.enabled = true;
             }
             
         }

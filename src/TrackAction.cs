@@ -6,7 +6,7 @@ public class TrackAction : ClickableGenericAction
 {
     public override void ExecuteAction()
     {
-        int v = Enum.GetValues(typeof(Track)).Length;
-        currentConfig.track = (Track)(((int)currentConfig.track + 1) % v);
+        int numTracks = Enum.GetValues(typeof(Track)).Length;
+        currentConfig.track = (Track)(((int)currentConfig.track + 1) % numTracks);
     }
 }
