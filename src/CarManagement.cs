@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class CarManagement : ContentManagement {
 	
@@ -31,8 +30,6 @@ public class CarManagement : ContentManagement {
 			plateChild.renderer.enabled = plateChild.name == ("Plate" + currentConfig.car.ToString());
 		}
 	}
-	
-	private static Dictionary<string, int> ac;
 	
 	public void ShowCarProperties() {
 		bool locked = Car.isLocked(currentConfig);

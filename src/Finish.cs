@@ -163,7 +163,6 @@ public class Finish {
 			int[] rankPoints = new int[finalRanks.Length];
 			for (int i = 0; i < finalRanks.Length; i++) {
 				int curCarNumber = finalRanks[i];
-				Transform car = (aiCars[curCarNumber] == null)? playerCar : aiCars[curCarNumber];
 				CarScript script = (aiCars[curCarNumber] == null)? playerScript : start.gs.aiCarScripts[curCarNumber];
 				rankNames[i] = script.driver.name;
 				rankTimeStamps[i] = totalTime[curCarNumber];

@@ -1,6 +1,6 @@
 /*
  * The game's side of the OpenFeint leaderboard service, all through the config's OpenFeintFacade.
- * Setup stores the config (its constructor calls it). InitOF marks the user as prompted, sets the
+ * Setup stores the config (its Awake calls it). InitOF marks the user as prompted, sets the
  * facade up when needed (and polls the OpenFeint user name) and retries approveOF on the config
  * until it succeeds. Every track and car has its own time trial leaderboard, numbered on from
  * OFLeaderboard.Timetrial; scores are race times in milliseconds, lowest best, each with its ghost.

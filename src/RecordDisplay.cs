@@ -19,7 +19,7 @@ public class RecordDisplay : GenericAction
         }
         else
         {
-            recDisplay.text = string.Format("Not recorded");
+            recDisplay.text = "Not recorded";
         }
     }
 }

@@ -14,7 +14,7 @@ using System;
  on it. It is stored in the playerPrefs database.
 */
 public class Tournament {
-	//Inner result class that implements IComparaber interface
+	//Inner result class that implements IComparable interface
 	public class Result : IComparable {
 		public int points;
 		//it is actually used for the tie breaker
