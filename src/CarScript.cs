@@ -566,7 +566,7 @@ public class CarScript : MonoBehaviour
                             float prevEmission = wh.lastEmitTime * emissionOffset;
                             float currEmission = Time.time * emissionOffset;
 
-                            // emit at intervals between epr and epc
+                            // emit at intervals between prevEmission and currEmission
                             int countCurr = Mathf.CeilToInt(currEmission) - Mathf.CeilToInt(prevEmission);
                             int startCurr = Mathf.CeilToInt(prevEmission);
 

@@ -77,7 +77,7 @@ public class SplineController : MonoBehaviour
 
     void Start()
     {
-        // set instances of common MonoBehavior components
+        // set instances of common MonoBehaviour components
         mSplineInterp = GetComponent(typeof(SplineInterpolator)) as SplineInterpolator;
 
         // orient transform to base parameter

@@ -11,7 +11,7 @@ using System;
 
 /*
  This class holds tournament data and performs needed operations
- on it. It is stored in the playerPrefs database.
+ on it. It is stored in the PlayerPrefs database.
 */
 public class Tournament {
 	//Inner result class that implements IComparable interface
@@ -65,7 +65,7 @@ public class Tournament {
 	//set only during the first tournament phase
 	//each other time it is served as a persistent player id
 	public Driver[] drivers;
-	//results are serialized and saved into playerPrefs at the
+	//results are serialized and saved into PlayerPrefs at the
 	//end of each phase
 	public Result[] results;
 	//here the tournament phase (for the player) is determined
